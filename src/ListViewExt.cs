@@ -120,11 +120,11 @@ namespace NewsAddin
         }
 
         /// <summary>
-        /// Selecting the row that is already selected toggles it off; a negative index is ignored.
+        /// Selecting the row that is already selected toggles it off; an index outside the list is ignored.
         /// </summary>
         private void ItemSelected(int selected)
         {
-            if(selected >= 0)
+            if(selected >= 0 && selected < Items.Count)
             {
                 // The summary is left as it was on deselect; only a new selection rewrites it.
                 if(selected == _selectedIdx)
@@ -173,6 +173,17 @@ namespace NewsAddin
                 base.WndProc(ref m);
         }
 
+        /// <summary>
+        /// Mono's list moves the selection while it pre-processes a key-down, so Up and Down are
+        /// kept from it too.
+        /// </summary>
+        public override bool PreProcessMessage(ref Message msg)
+        {
+            if (msg.Msg == 256 && ((Keys)(int)msg.WParam == Keys.Up || (Keys)(int)msg.WParam == Keys.Down))
+                return false;
+            return base.PreProcessMessage(ref msg);
+        }
+
         protected override void OnKeyUp(KeyEventArgs e)
         {
             base.OnKeyUp(e);
@@ -183,8 +194,8 @@ namespace NewsAddin
                 {
                     Items[_selectedIdx].Selected = false;
                 }
-                // Going above the first row gives -1, which ItemSelected ignores. Going past the
-                // last row gives Count, which is not checked here.
+                // Going above the first row gives -1 and going past the last row gives Count, both
+                // of which ItemSelected ignores.
                 ItemSelected(GetSelectedIndexInListBox() - 1);
             }
             else if(e.KeyCode == Keys.Down)

@@ -74,7 +74,7 @@ namespace NewsAddin
 
             // The symbol is appended unescaped, so the raw text of the box becomes part of the
             // query string.
-            string url = "http://finance.yahoo.com/rss/headline?s=";
+            string url = Environment.GetEnvironmentVariable("NEWS_FEED_URL") ?? "http://finance.yahoo.com/rss/headline?s=";
             url += symbol;
             XmlReader reader;
 
@@ -132,8 +132,8 @@ namespace NewsAddin
             foreach (SyndicationItem item in _data.Feed.Items)
             {
                 // Publish dates are taken as UTC and shown in the Windows "Eastern Standard Time"
-                // zone, which applies daylight saving even though the label says EST.
-                var easternZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
+                // zone ("America/New_York" on Unix), which applies daylight saving even though the label says EST.
+                var easternZone = TimeZoneInfo.FindSystemTimeZoneById(Environment.OSVersion.Platform == PlatformID.Unix ? "America/New_York" : "Eastern Standard Time");
                 DateTime easternTime = TimeZoneInfo.ConvertTimeFromUtc(item.PublishDate.DateTime, easternZone);
 
                 string date = DateToString(easternTime) + " EST ";

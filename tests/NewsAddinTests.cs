@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AddinControls;
+using EliteAddinHelper;
+using NewsAddin;
+using Xunit;
+
+namespace NewsAddin.Tests
+{
+    /// <summary>
+    /// Each test opens news windows in frames as the example host does, against the news feed
+    /// stand-in that test.sh starts.
+    /// </summary>
+    public class NewsAddinTests : IDisposable
+    {
+        private readonly NewsAddin _addin = new NewsAddin();
+        private readonly List<Form> _frames = new List<Form>();
+
+        public NewsAddinTests()
+        {
+            _addin.InitializeAddin(7);
+        }
+
+        public void Dispose()
+        {
+            _frames.ForEach(frame => frame.Dispose());
+        }
+
+        private IEliteAddinWindow OpenWindow()
+        {
+            var frame = new Form { Text = "News" };
+            _frames.Add(frame);
+            IEliteAddinWindow window = _addin.OpenWindow(frame.Handle);
+            frame.Show();
+            return window;
+        }
+
+        private NewsForm Open()
+        {
+            return (NewsForm)OpenWindow();
+        }
+
+        private static T Find<T>(Control window, string name) where T : Control
+        {
+            return (T)window.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// Runs the message loop until done or 15 seconds have passed. Application.DoEvents would
+        /// not return under Mono, whose list repaints without end once the owner-drawn items set
+        /// their colors.
+        /// </summary>
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime until = DateTime.Now.AddSeconds(15);
+            using (var loop = new ApplicationContext())
+            using (var timer = new System.Windows.Forms.Timer { Interval = 10 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    if (done() || DateTime.Now > until)
+                        loop.ExitThread();
+                };
+                timer.Start();
+                Application.Run(loop);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        private static void Pump(int milliseconds)
+        {
+            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
+            WaitFor(() => DateTime.Now > until);
+        }
+
+        private static string[] Rows(NewsForm window)
+        {
+            return Find<ListView>(window, "listBox1").Items.Cast<ListViewItem>()
+                .Select(item => string.Join("", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text))).ToArray();
+        }
+
+        /// <summary>
+        /// Types the symbol, clicks Search and waits until the list shows the answer.
+        /// </summary>
+        private static string[] Search(NewsForm window, string symbol)
+        {
+            Find<TextBox>(window, "textBox1").Text = symbol;
+            Find<Button>(window, "SearchButton").PerformClick();
+            WaitFor(() => Rows(window).Length > 0 && Rows(window)[0] != "Searching...");
+            return Rows(window);
+        }
+
+        private static void Mouse(ListView list, string handler, int row)
+        {
+            Cursor.Position = list.PointToScreen(new System.Drawing.Point(200, list.Items[row].Bounds.Top + 3));
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+        }
+
+        [Fact]
+        public void OpenWindowShowsANewsFormInsideTheFrameAndTheListFollowsItsWidth()
+        {
+            var window = Assert.IsType<NewsForm>(OpenWindow());
+            Assert.Same(_frames[0], window.Parent);
+            Assert.True(window.Visible);
+
+            var list = Find<ListView>(window, "listBox1");
+            int width = list.Width;
+            _frames[0].Width += 100;
+            Assert.Equal(width + 100, list.Width);
+        }
+
+        [Fact]
+        public void SearchListsEasternTimeHeadlinesAndHandlesUnknownAndEmptySymbols()
+        {
+            NewsForm window = Open();
+            Assert.Equal(new[]
+            {
+                "7/10/2024 09:05:00 EST Acme opens a new plant in Ohio",
+                "3/5/2024 14:30:00 EST Acme shares climb after earnings beat",
+                "1/15/2024 10:00:00 EST Acme names a new chief executive",
+                "11/20/2023 16:45:00 EST Acme recalls a batch of widgets",
+            }, Search(window, "acme"));
+            Assert.Equal("ACME Search Results", window.Parent.Text);
+
+            Assert.Equal(new[] { "No results found" }, Search(window, "nosuch"));
+
+            Search(window, "acme");
+            window.SetArticleSummaryText(3);
+            Find<TextBox>(window, "textBox1").Text = "";
+            Find<Button>(window, "SearchButton").PerformClick();
+            Pump(1000);
+            Assert.Empty(Rows(window));
+            Assert.Equal("", Find<RichTextBox>(window, "txtSummary").Text);
+            Assert.Equal("ACME Search Results", window.Parent.Text);
+        }
+
+        [Fact]
+        public void SummaryOfAHeadlineIsShownAndEnablesTheFullArticle()
+        {
+            NewsForm window = Open();
+            Search(window, "acme");
+            var summary = Find<RichTextBox>(window, "txtSummary");
+            var viewFull = Find<LinkLabel>(window, "lnkViewFull");
+            Assert.False(viewFull.Enabled);
+
+            window.SetArticleSummaryText(1);
+            Assert.Equal("Acme Corp [Example Wire] reported quarterly earnings above estimates. Details: http://news.example.com/acme/earnings-table", summary.Text);
+            Assert.True(viewFull.Enabled);
+
+            window.SetArticleSummaryText(0);
+            Assert.Equal("No Summary Provided", summary.Text);
+            window.SetArticleSummaryText(4);
+            Assert.Equal("No Summary Provided", summary.Text);
+        }
+
+        [Fact]
+        public void HoverShowsASummaryUntilAClickSelectsAndASecondClickDeselects()
+        {
+            NewsForm window = Open();
+            Search(window, "acme");
+            var list = Find<ListView>(window, "listBox1");
+            var summary = Find<RichTextBox>(window, "txtSummary");
+
+            Mouse(list, "OnMouseMove", 2);
+            Assert.Equal("The board named its finance chief as chief executive.", summary.Text);
+            Mouse(list, "OnMouseUp", 3);
+            Assert.True(list.Items[3].Selected);
+            Assert.Equal("Acme is recalling widgets sold since August.", summary.Text);
+            Mouse(list, "OnMouseMove", 2);
+            Assert.Equal("Acme is recalling widgets sold since August.", summary.Text);
+            Mouse(list, "OnMouseUp", 3);
+            Assert.Empty(list.SelectedIndices);
+        }
+
+        [Fact]
+        public void ASearchIsFollowedByWindowsOnTheSameChannelOnly()
+        {
+            NewsForm sender = Open(), follower = Open(), other = Open();
+            Find<LinkerButton>(sender, "linkerButton").PerformClick();
+            Find<LinkerButton>(follower, "linkerButton").PerformClick();
+            Find<LinkerButton>(other, "linkerButton").PerformClick();
+            Find<LinkerButton>(other, "linkerButton").PerformClick();
+            Search(other, "globx");
+
+            Search(sender, "acme");
+            WaitFor(() => Rows(follower).Length == 4);
+            Assert.Equal("acme", Find<TextBox>(follower, "textBox1").Text);
+            Assert.Equal("ACME Search Results", follower.Parent.Text);
+            Assert.Equal("globx", Find<TextBox>(other, "textBox1").Text);
+            Assert.Equal(2, Rows(other).Length);
+        }
+
+        [Fact]
+        public void LayoutKeepsChannelAndSymbolAndMalformedDataChangesNothing()
+        {
+            NewsForm saved = Open();
+            Find<LinkerButton>(saved, "linkerButton").PerformClick();
+            Find<LinkerButton>(saved, "linkerButton").PerformClick();
+            Search(saved, "acme");
+            string layout = saved.GetLayoutData();
+            Assert.Equal("{\"LinkerChannel\":1,\"Symbol\":\"acme\"}", layout);
+
+            NewsForm restored = Open();
+            Assert.True(restored.LoadLayoutData(layout));
+            WaitFor(() => Rows(restored).Length == 4);
+            Assert.Equal(LinkerChannel.Green, Find<LinkerButton>(restored, "linkerButton").CurrentLink);
+            Assert.Equal("acme", Find<TextBox>(restored, "textBox1").Text);
+            Assert.Equal("ACME Search Results", restored.Parent.Text);
+
+            NewsForm untouched = Open();
+            Assert.True(untouched.LoadLayoutData("{\"LinkerChannel\":"));
+            Pump(1000);
+            Assert.Equal("{\"LinkerChannel\":-1,\"Symbol\":\"\"}", untouched.GetLayoutData());
+            Assert.Equal("News", untouched.Parent.Text);
+            Assert.Empty(Rows(untouched));
+        }
+    }
+}
