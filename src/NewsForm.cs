@@ -306,7 +306,14 @@ namespace NewsAddin
             if (uriLink != null && uriLink.IsAbsoluteUri &&
                 (uriLink.Scheme == Uri.UriSchemeHttp || uriLink.Scheme == Uri.UriSchemeHttps))
             {
-                System.Diagnostics.Process.Start(uriLink.AbsoluteUri);
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                {
+                    System.Diagnostics.Process.Start("xdg-open", uriLink.AbsoluteUri);
+                }
+                else
+                {
+                    System.Diagnostics.Process.Start(uriLink.AbsoluteUri);
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -174,6 +175,27 @@ namespace NewsAddin.Tests
             Assert.Equal("Acme is recalling widgets sold since August.", summary.Text);
             Mouse(list, "OnMouseUp", 3);
             Assert.Empty(list.SelectedIndices);
+        }
+
+        [Fact]
+        public void OnlyTheHttpFirstLinkOfTheSelectedHeadlineGoesToTheBrowser()
+        {
+            string opened = Path.GetTempFileName();
+            string browser = Path.GetTempFileName();
+            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" >> " + opened + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
+            Environment.SetEnvironmentVariable("BROWSER", browser);
+
+            NewsForm window = Open();
+            Search(window, "acme");
+            var list = Find<ListView>(window, "listBox1");
+            list.Items[2].Selected = true;
+            window.SendLinkToBrowser();
+            list.Items[1].Selected = true;
+            window.SendLinkToBrowser();
+            WaitFor(() => File.ReadAllText(opened).Length > 0);
+            Pump(1000);
+            Assert.Equal("http://news.example.com/acme/earnings\n", File.ReadAllText(opened));
         }
 
         [Fact]
