@@ -94,6 +94,14 @@ namespace NewsAddin.Tests
             return Rows(window);
         }
 
+        private static void Press(ListView list, Keys key)
+        {
+            Message keyDown = Message.Create(list.Handle, 256, (IntPtr)key, IntPtr.Zero);
+            list.PreProcessMessage(ref keyDown);
+            typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { new KeyEventArgs(key) });
+        }
+
         private static void Mouse(ListView list, string handler, int row)
         {
             Cursor.Position = list.PointToScreen(new System.Drawing.Point(200, list.Items[row].Bounds.Top + 3));
@@ -175,6 +183,27 @@ namespace NewsAddin.Tests
             Assert.Equal("Acme is recalling widgets sold since August.", summary.Text);
             Mouse(list, "OnMouseUp", 3);
             Assert.Empty(list.SelectedIndices);
+        }
+
+        [Fact]
+        public void DownStepsOneHeadlineAndStopsAtTheLast()
+        {
+            NewsForm window = Open();
+            Search(window, "acme");
+            var list = Find<ListView>(window, "listBox1");
+            // Nothing is hovered, so the first Down selects the first headline.
+            Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
+
+            Press(list, Keys.Down);
+            Assert.Equal(new[] { 0 }, list.SelectedIndices.Cast<int>());
+            Press(list, Keys.Down);
+            Assert.Equal(new[] { 1 }, list.SelectedIndices.Cast<int>());
+            Assert.StartsWith("Acme Corp [Example Wire]", Find<RichTextBox>(window, "txtSummary").Text);
+
+            Press(list, Keys.Down);
+            Press(list, Keys.Down);
+            Assert.Equal(new[] { 3 }, list.SelectedIndices.Cast<int>());
+            Press(list, Keys.Down);
         }
 
         [Fact]
