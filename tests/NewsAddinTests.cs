@@ -30,8 +30,12 @@ namespace NewsAddin.Tests
             _frames.ForEach(frame => frame.Dispose());
         }
 
+        /// <summary>
+        /// Keeps the pointer off the new window, so that no headline is hovered until a test says so.
+        /// </summary>
         private IEliteAddinWindow OpenWindow()
         {
+            Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
             var frame = new Form { Text = "News" };
             _frames.Add(frame);
             IEliteAddinWindow window = _addin.OpenWindow(frame.Handle);
@@ -191,8 +195,6 @@ namespace NewsAddin.Tests
             NewsForm window = Open();
             Search(window, "acme");
             var list = Find<ListView>(window, "listBox1");
-            // Nothing is hovered, so the first Down selects the first headline.
-            Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
 
             Press(list, Keys.Down);
             Assert.Equal(new[] { 0 }, list.SelectedIndices.Cast<int>());
