@@ -98,19 +98,25 @@ namespace NewsAddin.Tests
             return Rows(window);
         }
 
+        /// <summary>
+        /// Calls the list's protected event handler, as its message loop would.
+        /// </summary>
+        private static void Raise(ListView list, string handler, EventArgs e)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { e });
+        }
+
         private static void Press(ListView list, Keys key)
         {
             Message keyDown = Message.Create(list.Handle, 256, (IntPtr)key, IntPtr.Zero);
             list.PreProcessMessage(ref keyDown);
-            typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(list, new object[] { new KeyEventArgs(key) });
+            Raise(list, "OnKeyUp", new KeyEventArgs(key));
         }
 
         private static void Mouse(ListView list, string handler, int row)
         {
             Cursor.Position = list.PointToScreen(new System.Drawing.Point(200, list.Items[row].Bounds.Top + 3));
-            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+            Raise(list, handler, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
         }
 
         [Fact]
