@@ -14,14 +14,14 @@ namespace NewsAddin
     {
         private const int WM_HSCROLL = 276;
         /// <summary>
-        /// These indices are static, so every instance shares them; the NewsForm constructor and
-        /// ResetStaticIndices reset them to -1, meaning "none".
+        /// Each list keeps its own indices; the NewsForm constructor and ResetStaticIndices reset
+        /// them to -1, meaning "none".
         /// </summary>
-        private static int _prevHoveredIdx;
-        private static int _selectedIdx;
-        private static int _lastListViewItemToLoseFocus;
-        private static int _draggedItem;
-        private static bool _isSearching;
+        private int _prevHoveredIdx;
+        private int _selectedIdx;
+        private int _lastListViewItemToLoseFocus;
+        private int _draggedItem;
+        private bool _isSearching;
 
         private NewsForm _form;
 

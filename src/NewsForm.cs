@@ -172,6 +172,7 @@ namespace NewsAddin
         private void Search(object sender, EventArgs e)
         {
             listBox1.Items.Clear();
+            listBox1.ResetStaticIndices();
             this.txtSummary.Clear();
             lnkViewFull.Enabled = false;
 

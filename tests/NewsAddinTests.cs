@@ -198,8 +198,9 @@ namespace NewsAddin.Tests
         [Fact]
         public void DownStepsOneHeadlineAndStopsAtTheLast()
         {
-            NewsForm window = Open();
+            NewsForm window = Open(), other = Open();
             Search(window, "acme");
+            Search(other, "globx");
             var list = Find<ListView>(window, "listBox1");
 
             Press(list, Keys.Down);
@@ -212,6 +213,15 @@ namespace NewsAddin.Tests
             Press(list, Keys.Down);
             Assert.Equal(new[] { 3 }, list.SelectedIndices.Cast<int>());
             Press(list, Keys.Down);
+
+            // Each window steps through its own rows, and an emptied list has none to step from.
+            var otherList = Find<ListView>(other, "listBox1");
+            Press(otherList, Keys.Down);
+            Assert.Equal(new[] { 0 }, otherList.SelectedIndices.Cast<int>());
+            Find<TextBox>(window, "textBox1").Text = "";
+            Find<Button>(window, "SearchButton").PerformClick();
+            Press(list, Keys.Down);
+            Assert.Empty(list.SelectedIndices);
         }
 
         [Fact]
