@@ -55,6 +55,9 @@ namespace NewsAddin
                 {
                     _data.Symbol = symbol;
                     textBox1.Text = symbol;
+                    // The old headlines go as they do on Search, so no row is left pointing into
+                    // the previous feed while the new one loads.
+                    listBox1.Items.Clear();
                     String upSymbol = _data.Symbol.ToUpper();
                     MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
                     OnSymbolChanged();
@@ -408,6 +411,7 @@ namespace NewsAddin
                 linkerButton.CurrentLink = (LinkerChannel)_data.LinkerChannel;
 
                 textBox1.Text = _data.Symbol;
+                listBox1.Items.Clear();
                 String upSymbol = _data.Symbol.ToUpper();
                 MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
                 textBox1.SelectAll();

@@ -261,6 +261,11 @@ namespace NewsAddin.Tests
             Assert.Equal("ACME Search Results", follower.Parent.Text);
             Assert.Equal("globx", Find<TextBox>(other, "textBox1").Text);
             Assert.Equal(2, Rows(other).Length);
+
+            // A followed symbol takes the old headlines away at once, as Search does.
+            other.ReceiveLinkerMessage(LinkerChannel.Green, "acme");
+            Assert.Empty(Rows(other));
+            WaitFor(() => Rows(other).Length == 4);
         }
 
         [Fact]
@@ -274,7 +279,9 @@ namespace NewsAddin.Tests
             Assert.Equal("{\"LinkerChannel\":1,\"Symbol\":\"acme\"}", layout);
 
             NewsForm restored = Open();
+            Search(restored, "globx");
             Assert.True(restored.LoadLayoutData(layout));
+            Assert.Empty(Rows(restored));
             WaitFor(() => Rows(restored).Length == 4);
             Assert.Equal(LinkerChannel.Green, Find<LinkerButton>(restored, "linkerButton").CurrentLink);
             Assert.Equal("acme", Find<TextBox>(restored, "textBox1").Text);
