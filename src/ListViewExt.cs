@@ -282,11 +282,11 @@ namespace NewsAddin
             // the selected rows.
             if (e.Item.ForeColor == Color.Black)
             {
-                brush = new SolidBrush(Color.Black);
+                brush = Brushes.Black;
             }
             else
             {
-                brush = new SolidBrush(Color.White);
+                brush = Brushes.White;
 
             }
 

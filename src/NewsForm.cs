@@ -79,14 +79,13 @@ namespace NewsAddin
             // query string.
             string url = Environment.GetEnvironmentVariable("NEWS_FEED_URL") ?? "http://finance.yahoo.com/rss/headline?s=";
             url += symbol;
-            XmlReader reader;
+            XmlReader reader = null;
 
             try
             {
                 // Runs on a worker thread, so every control access goes through Invoke below.
                 reader = XmlReader.Create(url);
                 SyndicationFeed feed = SyndicationFeed.Load(reader);
-                reader.Close();
 
 
                 // update _data on the UI thread
@@ -114,6 +113,14 @@ namespace NewsAddin
                 System.Diagnostics.Trace.WriteLine("\n"+e.ToString()+"\n");
                 System.Diagnostics.Trace.Unindent();
             }
+            finally
+            {
+                // Closed here so that the reader and its network stream go even when Load throws.
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+            }
         }
 
         /// <summary>
@@ -123,9 +130,9 @@ namespace NewsAddin
         {
             listBox1.SetIsSearching(false);
 
-            // The feed answers an unknown symbol with an item whose title contains this text. An
-            // empty feed makes First() throw here.
-            if(_data.Feed.Items.First().Title.Text.Contains("RSS feed not found"))
+            // The feed answers an unknown symbol with an item whose title contains this text; an
+            // empty feed has no results either.
+            if(!_data.Feed.Items.Any() || _data.Feed.Items.First().Title.Text.Contains("RSS feed not found"))
             {
 
                 listBox1.Items.Add("No results found");
@@ -134,10 +141,10 @@ namespace NewsAddin
 
             foreach (SyndicationItem item in _data.Feed.Items)
             {
-                // Publish dates are taken as UTC and shown in the Windows "Eastern Standard Time"
+                // Publish dates are converted to UTC and shown in the Windows "Eastern Standard Time"
                 // zone ("America/New_York" on Unix), which applies daylight saving even though the label says EST.
                 var easternZone = TimeZoneInfo.FindSystemTimeZoneById(Environment.OSVersion.Platform == PlatformID.Unix ? "America/New_York" : "Eastern Standard Time");
-                DateTime easternTime = TimeZoneInfo.ConvertTimeFromUtc(item.PublishDate.DateTime, easternZone);
+                DateTime easternTime = TimeZoneInfo.ConvertTimeFromUtc(item.PublishDate.UtcDateTime, easternZone);
 
                 string date = DateToString(easternTime) + " EST ";
                 var listItem = new ListViewItem(date);
