@@ -52,7 +52,7 @@ namespace NewsAddin
             this.HeaderStyle = ColumnHeaderStyle.None;
             this.LabelWrap = false;
             this.Location = new Point(13, 38);
-            this.Name = "listBox1";
+            this.Name = "lstHeadlines";
             this.ShowGroups = false;
             this.TabIndex = 6;
             this.UseCompatibleStateImageBehavior = false;

@@ -12,7 +12,7 @@ namespace NewsAddin
         private AddinControls.LinkerButton linkerButton;
         private System.Windows.Forms.GroupBox grpSummary;
         private System.Windows.Forms.RichTextBox txtSummary;
-        private ListViewExt listBox1;
+        private ListViewExt lstHeadlines;
         private System.Windows.Forms.LinkLabel lnkViewFull;
 
         /// <summary>

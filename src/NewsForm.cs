@@ -27,21 +27,21 @@ namespace NewsAddin
             InitializeComponent();
             InitializeListView();
 
-            // listBox1 is created here but only added to Controls in NewsForm_Load, after
+            // lstHeadlines is created here but only added to Controls in NewsForm_Load, after
             // SetupListView has run.
-            listBox1.Size = new Size(this.Size.Width - 41, grpSummary.Top - textBox1.Bottom - 10);
+            lstHeadlines.Size = new Size(this.Size.Width - 41, grpSummary.Top - textBox1.Bottom - 10);
             DoubleBuffered = true;
         }
         private void InitializeListView()
         {
-            listBox1 = new ListViewExt(this);
+            lstHeadlines = new ListViewExt(this);
         }
 
         private void NewsForm_Load(object sender, EventArgs e)
         {
             textBox1.Select();
-            listBox1.SetupListView();
-            this.Controls.Add(listBox1);
+            lstHeadlines.SetupListView();
+            this.Controls.Add(lstHeadlines);
             lnkViewFull.Enabled = false;
         }
 
@@ -57,7 +57,7 @@ namespace NewsAddin
                     textBox1.Text = symbol;
                     // The old headlines go as they do on Search, so no row is left pointing into
                     // the previous feed while the new one loads.
-                    listBox1.Items.Clear();
+                    lstHeadlines.Items.Clear();
                     String upSymbol = _data.Symbol.ToUpper();
                     MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
                     OnSymbolChanged();
@@ -128,14 +128,14 @@ namespace NewsAddin
         /// </summary>
         private void UpdateListBox()
         {
-            listBox1.SetIsSearching(false);
+            lstHeadlines.SetIsSearching(false);
 
             // The feed answers an unknown symbol with an item whose title contains this text; an
             // empty feed has no results either.
             if(!_data.Feed.Items.Any() || _data.Feed.Items.First().Title.Text.Contains("RSS feed not found"))
             {
 
-                listBox1.Items.Add("No results found");
+                lstHeadlines.Items.Add("No results found");
                 return;
             }
 
@@ -149,11 +149,11 @@ namespace NewsAddin
                 string date = DateToString(easternTime) + " EST ";
                 var listItem = new ListViewItem(date);
                 listItem.SubItems.Add(item.Title.Text);
-                listBox1.Items.Add(listItem);
+                lstHeadlines.Items.Add(listItem);
             }
 
-            listBox1.Columns[0].AutoResize(ColumnHeaderAutoResizeStyle.ColumnContent);
-            listBox1.Columns[1].AutoResize(ColumnHeaderAutoResizeStyle.ColumnContent);
+            lstHeadlines.Columns[0].AutoResize(ColumnHeaderAutoResizeStyle.ColumnContent);
+            lstHeadlines.Columns[1].AutoResize(ColumnHeaderAutoResizeStyle.ColumnContent);
            
             ResizeListBox();
         }
@@ -163,7 +163,7 @@ namespace NewsAddin
             this.lnkViewFull.Enabled = false;
             // Old indices would point into the previous feed, so they are reset before the new
             // feed arrives.
-            listBox1.ResetStaticIndices();
+            lstHeadlines.ResetStaticIndices();
             if (_data.Symbol.Length > 0)
             {
       
@@ -181,15 +181,15 @@ namespace NewsAddin
         /// <param name="e">EventArgs</param>
         private void Search(object sender, EventArgs e)
         {
-            listBox1.Items.Clear();
-            listBox1.ResetStaticIndices();
+            lstHeadlines.Items.Clear();
+            lstHeadlines.ResetStaticIndices();
             this.txtSummary.Clear();
             lnkViewFull.Enabled = false;
 
             // Empty input clears the list and summary but does not start a fetch.
             if(!textBox1.Text.Equals(""))
             {
-                listBox1.SetIsSearching(true);
+                lstHeadlines.SetIsSearching(true);
 
                 _data.Symbol = textBox1.Text;
                 String upSymbol = _data.Symbol.ToUpper();
@@ -290,7 +290,7 @@ namespace NewsAddin
         /// </summary>
         public void SendLinkToBrowser()
         {
-            int selected = listBox1.GetSelectedIndexInListBox();
+            int selected = lstHeadlines.GetSelectedIndexInListBox();
             if (selected > -1)
             {
                 if (_data.Feed != null)
@@ -333,14 +333,14 @@ namespace NewsAddin
         /// </summary>
         private void ResizeListBox()
         {
-            if(listBox1 != null)
+            if(lstHeadlines != null)
             {
-                if (listBox1.Columns.Count > 1)
+                if (lstHeadlines.Columns.Count > 1)
                 {
                     // A width of -2 makes the last column fill the remaining client width.
-                    listBox1.Columns[1].Width = -2;
+                    lstHeadlines.Columns[1].Width = -2;
                 }
-                listBox1.Size = new Size(txtSummary.Size.Width, grpSummary.Top - textBox1.Bottom - 10);
+                lstHeadlines.Size = new Size(txtSummary.Size.Width, grpSummary.Top - textBox1.Bottom - 10);
             }
         }
 
@@ -373,7 +373,7 @@ namespace NewsAddin
                     // Reached only when the box is not focused at key release, for example after
                     // focus moves away during the key press; this path opens the same link as
                     // SendLinkToBrowser.
-                    int selected = listBox1.GetSelectedIndexInListBox();
+                    int selected = lstHeadlines.GetSelectedIndexInListBox();
                     if (selected > -1)
                     {
                         if (_data.Feed != null)
@@ -418,7 +418,7 @@ namespace NewsAddin
                 linkerButton.CurrentLink = (LinkerChannel)_data.LinkerChannel;
 
                 textBox1.Text = _data.Symbol;
-                listBox1.Items.Clear();
+                lstHeadlines.Items.Clear();
                 String upSymbol = _data.Symbol.ToUpper();
                 MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
                 textBox1.SelectAll();

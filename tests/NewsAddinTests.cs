@@ -83,7 +83,7 @@ namespace NewsAddin.Tests
 
         private static string[] Rows(NewsForm window)
         {
-            return Find<ListView>(window, "listBox1").Items.Cast<ListViewItem>()
+            return Find<ListView>(window, "lstHeadlines").Items.Cast<ListViewItem>()
                 .Select(item => string.Join("", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text))).ToArray();
         }
 
@@ -126,7 +126,7 @@ namespace NewsAddin.Tests
             Assert.Same(_frames[0], window.Parent);
             Assert.True(window.Visible);
 
-            var list = Find<ListView>(window, "listBox1");
+            var list = Find<ListView>(window, "lstHeadlines");
             int width = list.Width;
             _frames[0].Width += 100;
             Assert.Equal(width + 100, list.Width);
@@ -181,7 +181,7 @@ namespace NewsAddin.Tests
         {
             NewsForm window = Open();
             Search(window, "acme");
-            var list = Find<ListView>(window, "listBox1");
+            var list = Find<ListView>(window, "lstHeadlines");
             var summary = Find<RichTextBox>(window, "txtSummary");
 
             Mouse(list, "OnMouseMove", 2);
@@ -201,7 +201,7 @@ namespace NewsAddin.Tests
             NewsForm window = Open(), other = Open();
             Search(window, "acme");
             Search(other, "globx");
-            var list = Find<ListView>(window, "listBox1");
+            var list = Find<ListView>(window, "lstHeadlines");
 
             Press(list, Keys.Down);
             Assert.Equal(new[] { 0 }, list.SelectedIndices.Cast<int>());
@@ -215,7 +215,7 @@ namespace NewsAddin.Tests
             Press(list, Keys.Down);
 
             // Each window steps through its own rows, and an emptied list has none to step from.
-            var otherList = Find<ListView>(other, "listBox1");
+            var otherList = Find<ListView>(other, "lstHeadlines");
             Press(otherList, Keys.Down);
             Assert.Equal(new[] { 0 }, otherList.SelectedIndices.Cast<int>());
             Find<TextBox>(window, "textBox1").Text = "";
@@ -235,7 +235,7 @@ namespace NewsAddin.Tests
 
             NewsForm window = Open();
             Search(window, "acme");
-            var list = Find<ListView>(window, "listBox1");
+            var list = Find<ListView>(window, "lstHeadlines");
             list.Items[2].Selected = true;
             window.SendLinkToBrowser();
             list.Items[1].Selected = true;
