@@ -7,7 +7,7 @@ namespace NewsAddin
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        private System.Windows.Forms.TextBox textBox1;
+        private System.Windows.Forms.TextBox txtSymbol;
         private AddinControls.ThemedButton SearchButton;
         private AddinControls.LinkerButton linkerButton;
         private System.Windows.Forms.GroupBox grpSummary;
@@ -36,7 +36,7 @@ namespace NewsAddin
         /// </summary>
         private void InitializeComponent()
         {
-            this.textBox1 = new System.Windows.Forms.TextBox();
+            this.txtSymbol = new System.Windows.Forms.TextBox();
             this.linkerButton = new AddinControls.LinkerButton();
             this.SearchButton = new AddinControls.ThemedButton();
             this.grpSummary = new System.Windows.Forms.GroupBox();
@@ -45,14 +45,14 @@ namespace NewsAddin
             this.grpSummary.SuspendLayout();
             this.SuspendLayout();
             // 
-            // textBox1
+            // txtSymbol
             // 
-            this.textBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
-            this.textBox1.Location = new System.Drawing.Point(12, 12);
-            this.textBox1.Name = "textBox1";
-            this.textBox1.Size = new System.Drawing.Size(507, 20);
-            this.textBox1.TabIndex = 0;
-            this.textBox1.KeyUp += new System.Windows.Forms.KeyEventHandler(this.textBox1_KeyUp);
+            this.txtSymbol.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.txtSymbol.Location = new System.Drawing.Point(12, 12);
+            this.txtSymbol.Name = "txtSymbol";
+            this.txtSymbol.Size = new System.Drawing.Size(507, 20);
+            this.txtSymbol.TabIndex = 0;
+            this.txtSymbol.KeyUp += new System.Windows.Forms.KeyEventHandler(this.txtSymbol_KeyUp);
             // 
             // linkerButton
             // 
@@ -122,7 +122,7 @@ namespace NewsAddin
             this.ClientSize = new System.Drawing.Size(712, 401);
             this.Controls.Add(this.grpSummary);
             this.Controls.Add(this.linkerButton);
-            this.Controls.Add(this.textBox1);
+            this.Controls.Add(this.txtSymbol);
             this.Controls.Add(this.SearchButton);
             this.Name = "NewsForm";
             this.Text = "NewsForm";

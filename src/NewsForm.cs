@@ -29,7 +29,7 @@ namespace NewsAddin
 
             // lstHeadlines is created here but only added to Controls in NewsForm_Load, after
             // SetupListView has run.
-            lstHeadlines.Size = new Size(this.Size.Width - 41, grpSummary.Top - textBox1.Bottom - 10);
+            lstHeadlines.Size = new Size(this.Size.Width - 41, grpSummary.Top - txtSymbol.Bottom - 10);
             DoubleBuffered = true;
         }
         private void InitializeListView()
@@ -39,7 +39,7 @@ namespace NewsAddin
 
         private void NewsForm_Load(object sender, EventArgs e)
         {
-            textBox1.Select();
+            txtSymbol.Select();
             lstHeadlines.SetupListView();
             this.Controls.Add(lstHeadlines);
             lnkViewFull.Enabled = false;
@@ -54,7 +54,7 @@ namespace NewsAddin
                 if (symbol != _data.Symbol)
                 {
                     _data.Symbol = symbol;
-                    textBox1.Text = symbol;
+                    txtSymbol.Text = symbol;
                     // The old headlines go as they do on Search, so no row is left pointing into
                     // the previous feed while the new one loads.
                     lstHeadlines.Items.Clear();
@@ -187,14 +187,14 @@ namespace NewsAddin
             lnkViewFull.Enabled = false;
 
             // Empty input clears the list and summary but does not start a fetch.
-            if(!textBox1.Text.Equals(""))
+            if(!txtSymbol.Text.Equals(""))
             {
                 lstHeadlines.SetIsSearching(true);
 
-                _data.Symbol = textBox1.Text;
+                _data.Symbol = txtSymbol.Text;
                 String upSymbol = _data.Symbol.ToUpper();
                 MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
-                textBox1.SelectAll();
+                txtSymbol.SelectAll();
                 OnSymbolChanged();
             }
         }
@@ -340,7 +340,7 @@ namespace NewsAddin
                     // A width of -2 makes the last column fill the remaining client width.
                     lstHeadlines.Columns[1].Width = -2;
                 }
-                lstHeadlines.Size = new Size(txtSummary.Size.Width, grpSummary.Top - textBox1.Bottom - 10);
+                lstHeadlines.Size = new Size(txtSummary.Size.Width, grpSummary.Top - txtSymbol.Bottom - 10);
             }
         }
 
@@ -359,11 +359,11 @@ namespace NewsAddin
             ResizeListBox();
         }
 
-        private void textBox1_KeyUp(object sender, KeyEventArgs e)
+        private void txtSymbol_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter)
             {
-                if (textBox1.Focused)
+                if (txtSymbol.Focused)
                 {
                     Search(sender, e);
                    
@@ -417,11 +417,11 @@ namespace NewsAddin
                 // The saved int is cast back to LinkerChannel unchecked.
                 linkerButton.CurrentLink = (LinkerChannel)_data.LinkerChannel;
 
-                textBox1.Text = _data.Symbol;
+                txtSymbol.Text = _data.Symbol;
                 lstHeadlines.Items.Clear();
                 String upSymbol = _data.Symbol.ToUpper();
                 MessageManager.SetWindowTitle(_data.Id, _data.FrameHandle, upSymbol + " Search Results");
-                textBox1.SelectAll();
+                txtSymbol.SelectAll();
                 OnSymbolChanged();
             }
             return true;

@@ -92,7 +92,7 @@ namespace NewsAddin.Tests
         /// </summary>
         private static string[] Search(NewsForm window, string symbol)
         {
-            Find<TextBox>(window, "textBox1").Text = symbol;
+            Find<TextBox>(window, "txtSymbol").Text = symbol;
             Find<Button>(window, "SearchButton").PerformClick();
             WaitFor(() => Rows(window).Length > 0 && Rows(window)[0] != "Searching...");
             return Rows(window);
@@ -149,7 +149,7 @@ namespace NewsAddin.Tests
 
             Search(window, "acme");
             window.SetArticleSummaryText(3);
-            Find<TextBox>(window, "textBox1").Text = "";
+            Find<TextBox>(window, "txtSymbol").Text = "";
             Find<Button>(window, "SearchButton").PerformClick();
             Pump(1000);
             Assert.Empty(Rows(window));
@@ -218,7 +218,7 @@ namespace NewsAddin.Tests
             var otherList = Find<ListView>(other, "lstHeadlines");
             Press(otherList, Keys.Down);
             Assert.Equal(new[] { 0 }, otherList.SelectedIndices.Cast<int>());
-            Find<TextBox>(window, "textBox1").Text = "";
+            Find<TextBox>(window, "txtSymbol").Text = "";
             Find<Button>(window, "SearchButton").PerformClick();
             Press(list, Keys.Down);
             Assert.Empty(list.SelectedIndices);
@@ -257,9 +257,9 @@ namespace NewsAddin.Tests
 
             Search(sender, "acme");
             WaitFor(() => Rows(follower).Length == 4);
-            Assert.Equal("acme", Find<TextBox>(follower, "textBox1").Text);
+            Assert.Equal("acme", Find<TextBox>(follower, "txtSymbol").Text);
             Assert.Equal("ACME Search Results", follower.Parent.Text);
-            Assert.Equal("globx", Find<TextBox>(other, "textBox1").Text);
+            Assert.Equal("globx", Find<TextBox>(other, "txtSymbol").Text);
             Assert.Equal(2, Rows(other).Length);
 
             // A followed symbol takes the old headlines away at once, as Search does.
@@ -284,7 +284,7 @@ namespace NewsAddin.Tests
             Assert.Empty(Rows(restored));
             WaitFor(() => Rows(restored).Length == 4);
             Assert.Equal(LinkerChannel.Green, Find<LinkerButton>(restored, "linkerButton").CurrentLink);
-            Assert.Equal("acme", Find<TextBox>(restored, "textBox1").Text);
+            Assert.Equal("acme", Find<TextBox>(restored, "txtSymbol").Text);
             Assert.Equal("ACME Search Results", restored.Parent.Text);
 
             NewsForm untouched = Open();
