@@ -14,8 +14,8 @@ namespace NewsAddin
     {
         private const int WM_HSCROLL = 276;
         /// <summary>
-        /// Each list keeps its own indices; the NewsForm constructor and ResetStaticIndices reset
-        /// them to -1, meaning "none".
+        /// Each list keeps its own indices; its constructor and ResetIndices set them to -1,
+        /// meaning "none".
         /// </summary>
         private int _prevHoveredIdx;
         private int _selectedIdx;
@@ -88,7 +88,7 @@ namespace NewsAddin
             }
         }
 
-        public void ResetStaticIndices()
+        public void ResetIndices()
         {
             _selectedIdx = -1;
             _prevHoveredIdx = -1;

@@ -163,7 +163,7 @@ namespace NewsAddin
             this.lnkViewFull.Enabled = false;
             // Old indices would point into the previous feed, so they are reset before the new
             // feed arrives.
-            lstHeadlines.ResetStaticIndices();
+            lstHeadlines.ResetIndices();
             if (_data.Symbol.Length > 0)
             {
       
@@ -182,7 +182,7 @@ namespace NewsAddin
         private void Search(object sender, EventArgs e)
         {
             lstHeadlines.Items.Clear();
-            lstHeadlines.ResetStaticIndices();
+            lstHeadlines.ResetIndices();
             this.txtSummary.Clear();
             lnkViewFull.Enabled = false;
 
