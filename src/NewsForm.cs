@@ -229,7 +229,7 @@ namespace NewsAddin
                     if (_data.Feed.Items.ElementAt(index).Links.Count > 0)
                     {
                         txtSummary.Text = "";
-                        string summary = _data.Feed.Items.ElementAt(index).Summary.Text.ToString();
+                        string summary = _data.Feed.Items.ElementAt(index).Summary.Text;
                         if (summary.Length > 0)
                         {
                             // Replaces "[at " with "[" in the summary text.
